@@ -1,0 +1,11 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+namespace FeatureConfig.Core.Model
+{
+    [SuppressMessage("ReSharper", "UnusedAutoPropertyAccessor.Global")]
+    public class ConfigSettings
+    {
+        public TimeSpan RefreshTimeSpan { get; set; }
+    }
+}

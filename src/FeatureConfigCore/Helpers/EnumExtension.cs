@@ -1,0 +1,25 @@
+using System;
+using System.Linq;
+using System.Reflection;
+
+namespace FeatureConfig.Core.Helpers {
+    public static class EnumExtensions {
+        public static T GetEnumValueByDescription<T>(this string description) {
+            Type ct = typeof(T);
+
+            if (!ct.IsEnum) {
+                throw new InvalidOperationException();
+            }
+
+            foreach (FieldInfo fi in ct.GetFields()) {
+                var att = fi.GetCustomAttributes(false)
+                    .OfType<System.ComponentModel.DescriptionAttribute>()
+                    .FirstOrDefault(a => a.GetType() == typeof(System.ComponentModel.DescriptionAttribute));
+                if (att != null && att.Description.Equals(description))
+                    return (T)fi.GetValue(null);
+            }
+
+            return default(T);
+        }
+    }
+}
