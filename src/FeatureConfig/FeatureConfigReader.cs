@@ -50,9 +50,9 @@ namespace FeatureConfig
                 {
                     Value = settingDto.Value,
                     Weight = settingDto.Weight,
-                    Os = Map<PlatformVersion>(settingDto.Os).Where(l => l != PlatformVersion.NA).ToArray(),
-                    Architecture = Map<ArchitectureType>(settingDto.Architecture).Where(l => l != ArchitectureType.NA).ToArray(),
-                    Channel = Map<ChannelType>(settingDto.Channel).Where(l => l != ChannelType.NA).ToArray(),
+                    Os = Map<PlatformVersion>(settingDto.Os).Where(l => l != PlatformVersion.NotSupported).ToArray(),
+                    Architecture = Map<ArchitectureType>(settingDto.Architecture).Where(l => l != ArchitectureType.NotSupported).ToArray(),
+                    Channel = Map<ChannelType>(settingDto.Channel).Where(l => l != ChannelType.NotSupported).ToArray(),
                     AppVersion = MapAppVersion(settingDto.AppVersion),
                     Additional = settingDto.Additional
                 };

@@ -1,0 +1,7 @@
+namespace FeatureConfig.Abstractions
+{
+    public interface IFeatureConfigFactory
+    {
+        IFeatureConfig Create(string configName);
+    }
+}
