@@ -42,6 +42,19 @@ namespace FeatureConfigTests
             Assert.Equal(expected, await config.GetValue("F", Ct, -1));
         }
 
+        [Theory]
+        [InlineData("2.0", 50)]
+        [InlineData("1.5", 30)]
+        public async Task AppVersionWithoutBuildMatchesSettingVersion(string appVersion, int expected)
+        {
+            var remote = new Remote().Put("app",
+                """{"Version":1,"Configs":[{"Feature":"F","Type":"int","Settings":[{"Value":50,"Weight":5,"AppVersion":">=2.0"},{"Value":30,"Weight":4,"AppVersion":"1.5"},{"Value":10,"Weight":1}]}]}""");
+
+            var config = Builder(remote, version: appVersion).Build().Create("app");
+
+            Assert.Equal(expected, await config.GetValue("F", Ct, -1));
+        }
+
         [Fact]
         public async Task UnchangedHashFetchesNoJson()
         {

@@ -14,7 +14,7 @@ namespace FeatureConfig.Helpers
                 Architecture = GetArchitectureType(),
                 PlatformVersion = GetPlatformVersion(),
                 Channel = channel.GetEnumValueByDescription<ChannelType>(),
-                AppVersion = appVersion
+                AppVersion = appVersion.FillBuildAndRevision()
             };
         }
 
