@@ -28,7 +28,7 @@ namespace FeatureConfig.Helpers
             var version = Environment.OSVersion.Version;
             if (version.Major == 10 && version.Minor == 0)
             {
-                return version.Build >= 22000 ? PlatformVersion.Windows11 : PlatformVersion.Windows10;
+                return version.Build >= Consts.Windows11ReleaseBuildVersion ? PlatformVersion.Windows11 : PlatformVersion.Windows10;
             }
             else if (version.Major == 6)
             {
