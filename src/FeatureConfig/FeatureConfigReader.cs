@@ -14,10 +14,10 @@ namespace FeatureConfig
 {
     internal static class FeatureConfigReader
     {
-        public static FeatureConfigs Read(string featureConfigJsonPath)
+        public static FeatureConfigs Read(string featureConfigJson)
         {
-            FeatureConfigValidator.ValidateJsonMainParts(featureConfigJsonPath);
-            var featureConfig = JsonConvert.DeserializeObject<FeatureConfigDto>(featureConfigJsonPath);
+            FeatureConfigValidator.ValidateJsonMainParts(featureConfigJson);
+            var featureConfig = JsonConvert.DeserializeObject<FeatureConfigDto>(featureConfigJson);
             return GetConfig(featureConfig);
         }
 
