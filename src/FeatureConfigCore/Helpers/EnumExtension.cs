@@ -5,13 +5,13 @@ using System.Reflection;
 namespace FeatureConfig.Core.Helpers {
     public static class EnumExtensions {
         public static T GetEnumValueByDescription<T>(this string description) {
-            Type ct = typeof(T);
+            Type enumType = typeof(T);
 
-            if (!ct.IsEnum) {
+            if (!enumType.IsEnum) {
                 throw new InvalidOperationException();
             }
 
-            foreach (FieldInfo fi in ct.GetFields()) {
+            foreach (FieldInfo fi in enumType.GetFields()) {
                 var att = fi.GetCustomAttributes(false)
                     .OfType<System.ComponentModel.DescriptionAttribute>()
                     .FirstOrDefault(a => a.GetType() == typeof(System.ComponentModel.DescriptionAttribute));
