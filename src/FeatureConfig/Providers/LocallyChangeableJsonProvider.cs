@@ -11,9 +11,9 @@ namespace FeatureConfig.Providers
         private readonly IJsonProvider _provider;
         private readonly IJsonRepository _repository;
 
-        public LocallyChangeableJsonProvider(IJsonProvider handler, IJsonRepository repository)
+        public LocallyChangeableJsonProvider(IJsonProvider provider, IJsonRepository repository)
         {
-            _provider = handler;
+            _provider = provider;
             _repository = repository;
         }
 
