@@ -55,7 +55,7 @@ namespace FeatureConfig.Validators
         public void WeightsAreUnique(ConfigDto configDto)
         {
             var weights = configDto.Settings.Select(l => l.Weight).ToArray();
-            var duplicatedWeights = weights.Select(l => l)
+            var duplicatedWeights = weights
                 .GroupBy(l => l)
                 .Where(l => l.Count() > 1)
                 .Select(l => l.Key)
