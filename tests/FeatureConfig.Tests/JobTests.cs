@@ -15,7 +15,7 @@ using Xunit;
 
 namespace FeatureConfigTests
 {
-    // One test for each job in ../shared/jobs.md, called as an app calls the library.
+    // One test for each job the library offers, called as an app calls it.
     public class JobTests
     {
         internal static readonly CancellationToken Ct = CancellationToken.None;
